@@ -10,6 +10,7 @@ namespace ss
 		private Stream inputStream;
 		private Stream outputStream;
 		private long read;
+		private string fileName;
 
 		public PostRequestProcessor (string dir, long contentLength, Stream inputStream)
 		{
@@ -23,13 +24,16 @@ namespace ss
 			var parser = new StreamingMultipartFormDataParser (inputStream, contentLength);
 			parser.ParameterHandler = ParameterHandler;
 			parser.FileHandler = FileHandler;
-			parser.Run ();
-			if (outputStream != null) {
-				outputStream.Flush ();
-				outputStream.Close ();
-				outputStream.Dispose ();
-				outputStream = null;
-				LogBus.ReportProgress (0);
+			try {
+				parser.Run ();
+			} finally {
+				if (outputStream != null) {
+					outputStream.Flush ();
+					outputStream.Close ();
+					outputStream.Dispose ();
+					outputStream = null;
+					LogBus.ReportProgress (0);
+				}
 			}
 		}
 
@@ -39,7 +43,7 @@ namespace ss
 
 		private void FileHandler(string name, string fileName, string contentType, string contentDisposition, byte[] buffer, int bytes)
 		{
-			if (outputStream == null) {
+			if (outputStream == null || fileName != this.fileName) {
 				var path = Path.GetFullPath (Path.Combine (dir, Path.GetFileName (fileName)));
 				var baseDir = Path.GetFullPath (Path.Combine (dir, "."));
 				if (!baseDir.EndsWith (Path.DirectorySeparatorChar.ToString ()))
@@ -47,7 +51,9 @@ namespace ss
 				if (!path.StartsWith (baseDir, System.StringComparison.Ordinal) || path.Length == baseDir.Length)
 					throw new IOException ($"Invalid file name: {fileName}");
 				LogBus.ReportMessage ("POST {0} ({1} bytes)", fileName, contentLength);
+				outputStream?.Dispose ();
 				outputStream = File.Create (path);
+				this.fileName = fileName;
 			}
 			outputStream.Write (buffer, 0, bytes);
 			read += bytes;

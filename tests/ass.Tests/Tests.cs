@@ -66,5 +66,10 @@ public class Tests
 		Assert.Equal (HttpStatusCode.InternalServerError, (await client.PostAsync ("/", Form (bytes[..1], ".."))).StatusCode);
 		Assert.Empty (Directory.GetFileSystemEntries (dir));
 		Assert.True ((await client.GetAsync ("/")).IsSuccessStatusCode);
+		var two = Form (bytes[..2], "x");
+		two.Add (new ByteArrayContent (bytes[2..5]), "file", "y");
+		await client.PostAsync ("/", two);
+		Assert.Equal (bytes[..2], File.ReadAllBytes (Path.Combine (dir, "x")));
+		Assert.Equal (bytes[2..5], File.ReadAllBytes (Path.Combine (dir, "y")));
 	}
 }
