@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using ss;
-using System.Linq;
 using System.Threading;
 
 namespace ass
@@ -43,8 +42,7 @@ namespace ass
                 });
             };
 
-            var t = new Thread(() => new FileHttpServer(Port, "/sdcard").Listen());
-            t.Start();
+            new Thread(() => new FileHttpServer(Port, "/sdcard").Listen()).Start();
         }
 
         private void ShowAddress()
